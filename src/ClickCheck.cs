@@ -243,7 +243,7 @@ public class ClickCheck : MonoBehaviour {
 	}
 
 	//指離したらボタンスケール変更
-	public void BtnOn(int mode_on, int mode_off) {
+	public void BtnOn(int mode_on, int mode_off = -1) {
 		// A release was recorded last frame, so this frame clears the press state and ignores
 		// input; a new press is picked up only from the following frame.
 		if (on_check && on_once) {

@@ -30,7 +30,7 @@ public class MainSystem : MonoBehaviour {
 	bool wait_demo_end = false;
 
 	void Start () {
-		path = Application.persistentDataPath;
+		path = Application.persistentDataPath + "/";
 		
 		Application.targetFrameRate = 40;
 		

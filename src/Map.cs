@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Sound;
 
 /// <summary>
 /// Draws one map view from per-cell data: five cells, each holding seven renderers in MapData, are

@@ -302,8 +302,8 @@ public class Save : MonoBehaviour
 		FileDelete("SellZokusei2.dat");
 	}
 	void FileDelete(string name){
-		if (File.Exists(Application.persistentDataPath +name)) {
-			File.Delete (Application.persistentDataPath + name);
+		if (File.Exists(Application.persistentDataPath + "/" + name)) {
+			File.Delete (Application.persistentDataPath + "/" + name);
 		}
 	}
 
@@ -909,7 +909,7 @@ public class Save : MonoBehaviour
 
 	void FileSave(object data,string name){		//ファイルを保存する関数
 		BinaryFormatter bf = new BinaryFormatter();
-		FileStream file = File.Create(Application.persistentDataPath +name);
+		FileStream file = File.Create(Application.persistentDataPath + "/" + name);
 		bf.Serialize(file,data);
 		file.Close();
 	}
