@@ -77,7 +77,7 @@ public static class Host {
 				string key = Key(f.Name, parts);
 				if (!made.TryGetValue(key, out GameObject g)) {
 					FieldInfo named = fields.FirstOrDefault(x => x.FieldType == typeof(ClickCheck) && Key(x.Name, parts) == key);
-					made[key] = g = new GameObject(cls + "." + (named != null ? named.Name : parts.Contains(key) ? key : f.Name));
+					made[key] = g = new GameObject(cls + "." + (named != null && (named.Name.StartsWith("Click") || !parts.Contains(key)) ? named.Name : parts.Contains(key) ? key : f.Name));
 					g.transform.parent = owner.transform;
 				}
 				value = t == typeof(GameObject) ? g : (object)g.GetComponent(t);

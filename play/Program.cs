@@ -14,7 +14,7 @@ static class Program {
 			if (args[i] == "--seed") seed = int.Parse(args[i + 1]);
 		}
 		Host.Start(data, seed);
-		Host.Frame();
+		Host.Frames(Host.Settle);
 		string line;
 		while (!Host.Quit && (line = Console.ReadLine()) != null) {
 			string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);

@@ -620,7 +620,7 @@ public class Battle : MonoBehaviour {
     public void LVUp () {
         if (Save.data.player_lv == Save.data.player_lvmax) {
             // At max level the bar is pinned full.
-            Save.data.player_exp_next = Cal.data.GetEXP (Save.data.player_lv - 1);
+            Save.data.player_exp_next = Cal.data.GetEXP (Save.data.player_lv);
             Save.data.player_exp_view = Save.data.player_exp_next * 100;
         } else if (Save.data.player_exp_next * 100 <= Save.data.player_exp_view) {
             if (LVUpWait == 0) {

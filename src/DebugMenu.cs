@@ -22,11 +22,14 @@ public class DebugMenu : MonoBehaviour {
     }
 
     public void SetDebugText1(string data) {
+        DebugText1 = data;
     }
 
     public void SetDebugText2(string data) {
+        DebugText2 = data;
     }
 
     public void SetDebugText3(string data) {
+        DebugText3 = data;
     }
 }

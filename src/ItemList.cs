@@ -532,7 +532,7 @@ public class ItemList : MonoBehaviour {
                         sum_num = Mathf.FloorToInt(zokusei / 10) * 2 + Mathf.FloorToInt(zokusei_small / 10);
 
                         rare = Cal.data.GetStoneRare(m, 0);
-                        rare_small = Cal.data.GetStoneRare(m, 0);
+                        rare_small = Cal.data.GetStoneRare(m, 1);
 
                         sorted = zokusei % 10;;
 

@@ -9,8 +9,10 @@ namespace UnityEngine {
 		internal bool destroyed;
 		public string name;
 
+		internal virtual bool Dead { get { return destroyed; } }
+
 		public static bool operator ==(Object a, Object b) {
-			bool an = a is null || a.destroyed, bn = b is null || b.destroyed;
+			bool an = a is null || a.Dead, bn = b is null || b.Dead;
 			return an || bn ? an && bn : ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
@@ -41,6 +43,7 @@ namespace UnityEngine {
 
 	public class Component : Object {
 		public GameObject gameObject { get; internal set; }
+		internal override bool Dead { get { return destroyed || (gameObject is object && gameObject.destroyed); } }
 		public Transform transform { get { return gameObject.transform; } }
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }

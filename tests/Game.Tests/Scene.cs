@@ -15,7 +15,7 @@ public sealed class Scene : IDisposable {
 		Console.SetOut(log);
 		Host.Errors.Clear();
 		Host.Start(Data, seed);
-		if (run) Host.Frames(3);
+		if (run) Host.Frames(Host.Settle);
 	}
 
 	public string Log { get { return log.ToString(); } }
@@ -33,7 +33,7 @@ public sealed class Scene : IDisposable {
 		Save.data.QuickDataSave = Save.data.PlayerDataSave = Save.data.LifeDataSave = 1;
 		Save.data.CheckSave();
 		Host.Start(Data, 2);
-		Host.Frames(3);
+		Host.Frames(Host.Settle);
 	}
 
 	public void Dispose() {
