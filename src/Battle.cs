@@ -668,7 +668,7 @@ public class Battle : MonoBehaviour {
                 }else if (World.SetFrontCol (-1 * World.GetLifeMax())) {
                     Cal.data.SaveAct ("Break", -1, -1, World.GetMapIdFront (), -1);
                 }
-                Save.data.player_exp += Cal.data.GetClearExp_Add (World.GetEnemyLVFront ());
+                Save.data.player_exp += Cal.data.GetClearExp_Add (Cal.data.GetClearExp (World.GetEnemyLVFront ()));
                 Save.data.money += Cal.data.GetClearGold (World.GetEnemyLVFront ());
                 Save.data.QuickDataSave = 1;
 

@@ -52,7 +52,7 @@ namespace UnityEngine {
 	}
 
 	/// <summary>The state is the one whose flag was set true last, from the next frame; with no flag on
-	/// it is Wait. One-shot motions go back to Wait by themselves after OneShotFrames frames.</summary>
+	/// it is Wait. A one-shot motion plays its OneShotFrames frames to the end and goes back to Wait.</summary>
 	public class Animator : Component {
 		internal static readonly List<Animator> all = new List<Animator>();
 		internal const int OneShotFrames = 20;
@@ -86,8 +86,8 @@ namespace UnityEngine {
 		void Tick() {
 			frames++;
 			if (request != null) { state = request; request = null; frames = 0; }
+			else if (System.Array.IndexOf(oneShot, state) >= 0) { if (frames >= OneShotFrames) state = "Wait"; }
 			else if (on.Count == 0) state = "Wait";
-			else if (System.Array.IndexOf(oneShot, state) >= 0 && frames >= OneShotFrames) state = "Wait";
 		}
 	}
 }
