@@ -9,7 +9,7 @@ public class JobTests {
 	static void Row(int n) { Host.Tap("MenuListPfab(Clone)", n); }
 	static void OpenMenu() { Host.Tap("TopStatus.Menu"); }
 
-	static int Wide { get { return Save.data.tower_data_wide; } }
+	static int Wide { get { return Scene.Get<DungeonMake>().GetMapDataWide(); } }
 	static int Here { get { return Save.data.player_f_x * 2 + 1 + (Save.data.player_f_y * 2 + 1) * Wide; } }
 	static readonly int[] turns = { 0, 90, 180, 270 };
 	/// <summary>The grid step toward a facing: 0 is +x, 90 is +y, 180 is -x, 270 is -y.</summary>
@@ -21,6 +21,15 @@ public class JobTests {
 		Save.data.player_f_y = (id / Wide - 1) / 2;
 		Save.data.player_f_rot = rot;
 		s.Restart();
+		s.EndEvent();
+	}
+
+	/// <summary>From the town's start to the first girl, at (1,2) facing 180.</summary>
+	static void WalkToGirl() {
+		for (int i = 0; i < 4; i++) Step();
+		Host.Tap("Control.LeftBtn");
+		Step();
+		Step();
 	}
 
 	static void EnterTower(Scene s) {
@@ -95,10 +104,7 @@ public class JobTests {
 	public void Job04PresentsAreBoughtWhenTheMoneyCoversThePrice() {
 		using (Scene s = new Scene()) {
 			s.EndEvent();
-			for (int i = 0; i < 4; i++) Step();
-			Host.Tap("Control.LeftBtn");
-			Step();
-			Step();
+			WalkToGirl();
 			Assert.Equal(0, Scene.Get<World>().GetCharaId());
 			Save.data.money = 400;
 			Host.Tap("TopStatus.Love");
@@ -262,6 +268,293 @@ public class JobTests {
 			Assert.False(dialog.BaseR.enabled);
 			Assert.Equal((2, 20), (Save.data.player_mp, Save.data.player_ap));
 			Assert.Equal((Save.data.save_f_x, Save.data.save_f_y), (Save.data.player_f_x, Save.data.player_f_y));
+		}
+	}
+
+	[Fact]
+	public void Job09SteppingOntoABoxGivesItsItemAndTheSaveRecordsIt() {
+		using (Scene s = new Scene()) {
+			EnterTower(s);
+			s.EndEvent();
+			// A saved game in front of the first box, its door broken.
+			int box = (int)Save.data.box_data[0];
+			int rot = System.Array.Find(turns, r => (int)Save.data.tower_data[box - Toward(r)] == 100);
+			Save.data.life_data[(box - Toward(rot)) * 6] = 0;
+			StandAt(s, box - 2 * Toward(rot), rot);
+			int money = Save.data.money, stones = Save.data.stone_get_num;
+			Step();
+			Assert.Equal(box, Here);
+			Assert.True(Save.data.money > money || Save.data.stone_get_num > stones);
+			int taken = Save.data.get_data.IndexOf(box);
+			Assert.Equal(1, (int)Save.data.get_data[taken + 2]);
+			Assert.True(File.Exists(Path.Combine(s.Data, "GetData" + Save.data.GetDataVer + ".dat")));
+			Assert.True(Scene.Get<TopStatus>().ItemBaseR.enabled);
+		}
+	}
+
+	[Fact]
+	public void Job11TheUpGateBuildsTheNextFloorAndPassingTheClearFloorPaysInTown() {
+		using (Scene s = new Scene()) {
+			EnterTower(s);
+			s.EndEvent();
+			// A saved game on the gate with every crystal taken and the boss beaten.
+			int gate = (int)Save.data.boss_data[0];
+			Save.data.life_data[(int)Save.data.boss_data[1] * 6] = 0;
+			Save.data.tresure_cristal = Save.data.t_cristal_max;
+			int rot = System.Array.Find(turns, r => (int)Save.data.tower_data[gate + Toward(r)] >= 100);
+			StandAt(s, gate, rot);
+			Assert.Equal("gate_up", Scene.Get<World>().GetFukidashiAction());
+			Host.Tap("Control.MainBtn");
+			Assert.Contains("NextLayer", s.Log);
+			Assert.Equal(2, Save.data.player_f_layer);
+			s.EndEvent();
+			// The same on the clear floor, 5.
+			gate = (int)Save.data.boss_data[0];
+			Save.data.life_data[(int)Save.data.boss_data[1] * 6] = 0;
+			Save.data.tresure_cristal = Save.data.t_cristal_max;
+			Save.data.player_f_layer = 5;
+			rot = System.Array.Find(turns, r => (int)Save.data.tower_data[gate + Toward(r)] >= 100);
+			StandAt(s, gate, rot);
+			int stones = Save.data.stone_get_num;
+			Host.Tap("Control.MainBtn");
+			Assert.True(Scene.Get<World>().GetFieldMode("Town"));
+			Assert.Contains("Event2\n", s.Log);
+			Assert.False(Cal.data.CheckNewGirl(1));
+			Assert.Equal(stones + 4, Save.data.stone_get_num);
+		}
+	}
+
+	[Fact]
+	public void Job14TheStoneListScrollsShowsSellsSortsAndCloses() {
+		using (Scene s = new Scene()) {
+			s.EndEvent();
+			// Three saved stones, the last two alike but for the second slot's rarity, and room for sixty.
+			Save.data.item_data.SetRange(0, new[] { 1, 2, 2, 103, 1, 2, 2, 103, 1, 2, 2, 3 });
+			Save.data.stone_stock = 60;
+			Save.data.ItemDataSave = 1;
+			s.Restart();
+			s.EndEvent();
+			ItemList list = Scene.Get<ItemList>();
+			Host.Tap("TopStatus.Item");
+			Assert.True(list.CheckView());
+			Host.Tap("ItemList.Click");
+			Assert.True(list.CheckViewMes());
+			Assert.Equal("350", list.NumBuy.text);
+			Host.Tap("ItemList.ClickBuy");
+			Host.Tap("ItemList.ClickBuy");
+			Assert.Equal((350, 2), (Save.data.money, Save.data.stone_get_num));
+			Host.Tap("ItemList.ClickNarabi");
+			Host.Tap("ItemList.Click");
+			Assert.Equal(1, list.GetTargetId());
+			Assert.Equal("200", list.NumBuy.text);
+			Host.Tap("ItemList.Click");
+			float top = list.ListBase.localPosition.y;
+			Host.Drag("ItemList.Click", 0, 1.5f, 3);
+			Assert.NotEqual(top, list.ListBase.localPosition.y);
+			Host.Tap("ItemList.ClickSide");
+			Assert.False(list.CheckView());
+			Host.Tap("TopStatus.Item");
+			Host.Key(KeyCode.Escape);
+			Assert.False(list.CheckView());
+			Save.data.stone_over = 1;
+			Host.Frames(2);
+			Assert.True(list.CheckView());
+		}
+	}
+
+	[Fact]
+	public void Job15TheGachaDrawsStonesForTodaysPointsAndRefusesShortPoints() {
+		using (Scene s = new Scene()) {
+			s.EndEvent();
+			int day = (Time.data.WeekTime() + 6) % 7;
+			Save.data.sell_zokusei[day] = 25;
+			Gacya gacha = Scene.Get<Gacya>();
+			OpenMenu();
+			Row(2);
+			Assert.Equal("25", gacha.Counter.text);
+			Host.Tap("Gacya.R");
+			Host.Tap("Gacya.R");
+			Assert.Equal(("2", "5"), (gacha.Num.text, gacha.Counter_after.text));
+			Host.Tap("Gacya.Yes");
+			Assert.False(gacha.Active());
+			Assert.Equal((2, 5), (Save.data.stone_get_num, (int)Save.data.sell_zokusei[day]));
+			OpenMenu();
+			Row(2);
+			Assert.True(gacha.Minus.enabled);
+			Host.Tap("Gacya.Yes");
+			Assert.True(gacha.Active());
+			Assert.Equal(2, Save.data.stone_get_num);
+			Host.Tap("Gacya.No");
+			Assert.False(gacha.Active());
+		}
+	}
+
+	[Fact]
+	public void Job16TheGalleryShowsFoundPicturesAndHintsForTheRest() {
+		using (Scene s = new Scene()) {
+			s.EndEvent();
+			Save.data.get_picture[2] = 1;
+			OpenMenu();
+			Row(3);
+			Picture gallery = Scene.Get<Picture>();
+			Assert.True(gallery.CheckActive());
+			Assert.Equal(("RUK", "1F"), (Host.Find("text", 0).GetComponent<TextMesh>().text, Host.Find("text2", 0).GetComponent<TextMesh>().text));
+			Assert.Equal(string.Empty, Host.Find("text", 1).GetComponent<TextMesh>().text);
+			Host.Tap("Picture.BackBtn");
+			Assert.False(gallery.CheckActive());
+		}
+	}
+
+	[Fact]
+	public void Job17AnEpisodeSeenIsReplayedFromTheList() {
+		using (Scene s = new Scene()) {
+			s.EndEvent();
+			OpenMenu();
+			Row(4);
+			Row(2);
+			Assert.False(Scene.Event.EventNow());
+			Row(1);
+			Assert.True(Scene.Event.EventNow());
+			Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(s.Log, "Event136").Count);
+		}
+	}
+
+	[Fact]
+	public void Job18SoundTurnsOffAndOnAndIsSaved() {
+		using (Scene s = new Scene()) {
+			s.EndEvent();
+			Bgm bgm = Scene.Get<Bgm>();
+			OpenMenu();
+			Row(5);
+			Assert.Equal(0, Save.data.sound_on);
+			Assert.False(bgm.BgmTown.isPlaying);
+			Save.data.LoadData(s.Data + "/");
+			Assert.Equal(0, Save.data.sound_on);
+			Row(5);
+			Host.Frames(10);
+			Assert.Equal(1, Save.data.sound_on);
+			Assert.True(bgm.BgmTown.isPlaying);
+		}
+	}
+
+	[Fact]
+	public void Job19OtherTitlesOpenTheirStorePages() {
+		using (Scene s = new Scene()) {
+			s.EndEvent();
+			OpenMenu();
+			Row(7);
+			Row(2);
+			Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=com.Company.lorvitec.game002", s.Log);
+		}
+	}
+
+	[Fact]
+	public void Job20ResetDeletesTheSavesAndStartsAfresh() {
+		using (Scene s = new Scene()) {
+			s.EndEvent();
+			Save.data.money = 500;
+			Save.data.QuickDataSave = 1;
+			Host.Frames(2);
+			OpenMenu();
+			Row(6);
+			Host.Tap("Menu.YesBtn");
+			Assert.Equal(0, Save.data.money);
+			Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(s.Log, "Event136").Count);
+			Assert.True(Scene.Event.EventNow());
+			Assert.False(File.Exists(Path.Combine(s.Data, "QuickData1.dat")));
+		}
+	}
+
+	[Fact]
+	public void Job21QuitEndsTheProgram() {
+		using (Scene s = new Scene()) {
+			s.EndEvent();
+			OpenMenu();
+			Row(8);
+			Assert.False(Host.Quit);
+			Host.Tap("Menu.YesBtn");
+			Assert.True(Host.Quit);
+		}
+	}
+
+	[Fact]
+	public void Job22StartingAgainInTheTowerRestoresTheFloor() {
+		using (Scene s = new Scene()) {
+			EnterTower(s);
+			s.EndEvent();
+			Step();
+			Host.Tap("Control.RightBtn");
+			object[] before = { Save.data.player_f_layer, Save.data.player_f_x, Save.data.player_f_y, Save.data.player_f_rot, Save.data.enemy_f_x, Save.data.enemy_f_y };
+			System.Collections.ArrayList map = (System.Collections.ArrayList)Save.data.tower_data.Clone(), items = (System.Collections.ArrayList)Save.data.get_data.Clone();
+			s.Restart();
+			Assert.True(Scene.Get<World>().GetFieldMode("Dungeon"));
+			Assert.Equal(before, new object[] { Save.data.player_f_layer, Save.data.player_f_x, Save.data.player_f_y, Save.data.player_f_rot, Save.data.enemy_f_x, Save.data.enemy_f_y });
+			Assert.Equal(map.ToArray(), Save.data.tower_data.ToArray());
+			Assert.Equal(items.ToArray(), Save.data.get_data.ToArray());
+		}
+	}
+
+	[Fact]
+	public void Job23TenIdleMinutesPlayTheIdleEventThenTheBonus() {
+		using (Scene s = new Scene()) {
+			s.EndEvent();
+			int day = (Time.data.WeekTime() + 6) % 7;
+			Save.data.time_stamp -= 15;
+			Host.Frames(2);
+			Assert.Contains("Event151\n", s.Log);
+			s.EndEvent();
+			Assert.Equal(1, (int)Save.data.sell_zokusei[day]);
+			EnterTower(s);
+			s.EndEvent();
+			int open = Save.data.player_open_num;
+			Save.data.time_stamp -= 25;
+			Host.Frames(2);
+			Assert.Contains("Event152\n", s.Log);
+			s.EndEvent();
+			Assert.Equal(open + 2, Save.data.player_open_num);
+		}
+	}
+
+	[Fact]
+	public void Job24MusicSwitchesEventsDuckItAndSoundOffSilencesAll() {
+		using (Scene s = new Scene()) {
+			s.EndEvent();
+			Bgm bgm = Scene.Get<Bgm>();
+			SE se = Scene.Get<SE>();
+			Assert.True(bgm.BgmTown.isPlaying);
+			Host.Tap("Control.RightBtn");
+			Step();
+			Assert.True(se.SEwalk.isPlaying);
+			// The event spot's pick-up ducks the town track.
+			Step();
+			Assert.True(bgm.BgmTown.volume < 0.5f);
+			s.EndEvent();
+			Save.data.money = 1000;
+			Host.Tap("Control.LeftBtn");
+			Host.Tap("Control.LeftBtn");
+			Step();
+			Step();
+			Host.Tap("Control.RightBtn");
+			WalkToGirl();
+			Host.Tap("TopStatus.Love");
+			Host.Tap("TopStatus.LoveBuyYes");
+			Host.Tap("TopStatus.LoveBuyNo");
+			Host.Frames(40);
+			Assert.True(bgm.BgmEvent.isPlaying);
+			Assert.False(bgm.BgmTown.isPlaying);
+			s.EndEvent();
+			EnterTower(s);
+			s.EndEvent();
+			Host.Frames(40);
+			Assert.True(bgm.BgmDungeon1.isPlaying);
+			Assert.False(bgm.BgmEvent.isPlaying);
+			OpenMenu();
+			Row(5);
+			Host.Tap("Menu.MenuBase");
+			se.SEwalk.Stop();
+			Step();
+			Assert.False(se.SEwalk.isPlaying);
+			Assert.False(bgm.BgmDungeon1.isPlaying);
 		}
 	}
 
