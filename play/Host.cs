@@ -61,9 +61,12 @@ public static class Host {
 
 	/// <summary>Sets every public field the editor would have set on one component.</summary>
 	static void Fill(Component owner) {
-		string cls = owner.GetType().Name;
 		FieldInfo[] fields = owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
 		List<string> parts = fields.Where(f => engineTypes.Contains(f.FieldType)).Select(f => f.Name).ToList();
+		Dictionary<string, string> group = parts.ToDictionary(n => n, n => Group(n, parts));
+		// A lone button and a lone collider of one class are one object (the message box's).
+		string[] buttons = Lone(fields, group, typeof(ClickCheck)), colliders = Lone(fields, group, typeof(Collider));
+		if (buttons.Length == 1 && colliders.Length == 1) group[colliders[0]] = group[buttons[0]];
 		Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
 		foreach (FieldInfo f in fields) {
 			Type t = f.FieldType;
@@ -74,10 +77,11 @@ public static class Host {
 				p.inScene = false;
 				value = t == typeof(Map) ? p.AddComponent<Map>() : p;
 			} else if (engineTypes.Contains(t)) {
-				string key = Key(f.Name, parts);
+				string key = group[f.Name];
 				if (!made.TryGetValue(key, out GameObject g)) {
-					FieldInfo named = fields.FirstOrDefault(x => x.FieldType == typeof(ClickCheck) && Key(x.Name, parts) == key);
-					made[key] = g = new GameObject(cls + "." + (named != null && (named.Name.StartsWith("Click") || !parts.Contains(key)) ? named.Name : parts.Contains(key) ? key : f.Name));
+					// Named after its root field, or after its ClickCheck where that is what a player taps.
+					string button = fields.Where(x => x.FieldType == typeof(ClickCheck) && group[x.Name] == key).Select(x => x.Name).FirstOrDefault();
+					made[key] = g = new GameObject(owner.GetType().Name + "." + (button != null && (button.StartsWith("Click") || !parts.Contains(key)) ? button : parts.Contains(key) ? key : f.Name));
 					g.transform.parent = owner.transform;
 				}
 				value = t == typeof(GameObject) ? g : (object)g.GetComponent(t);
@@ -86,14 +90,10 @@ public static class Host {
 			} else if (single.TryGetValue(t, out Component one)) value = one;
 			if (value != null) f.SetValue(owner, value);
 		}
-		// A lone button and a lone collider of one class are one object (the message box's).
-		List<FieldInfo> lone = fields.Where(f => (f.FieldType == typeof(ClickCheck) || f.FieldType == typeof(Collider)) && made.Count(m => m.Key == Key(f.Name, parts)) == 1 && fields.Count(x => engineTypes.Contains(x.FieldType) && Key(x.Name, parts) == Key(f.Name, parts)) == 1).ToList();
-		if (lone.Count(f => f.FieldType == typeof(ClickCheck)) == 1 && lone.Count(f => f.FieldType == typeof(Collider)) == 1) {
-			ClickCheck b = (ClickCheck)lone.First(f => f.FieldType == typeof(ClickCheck)).GetValue(owner);
-			FieldInfo col = lone.First(f => f.FieldType == typeof(Collider));
-			((Collider)col.GetValue(owner)).gameObject.destroyed = true;
-			col.SetValue(owner, b.GetComponent<Collider>());
-		}
+	}
+
+	static string[] Lone(FieldInfo[] fields, Dictionary<string, string> group, Type type) {
+		return fields.Where(f => f.FieldType == type && group.Values.Count(k => k == group[f.Name]) == 1).Select(f => f.Name).ToArray();
 	}
 
 	static string Stem(string n) {
@@ -103,11 +103,11 @@ public static class Host {
 	}
 
 	/// <summary>The fields of one button (its renderer, collider and ClickCheck, named as Yes, YesC and
-	/// YesBtn or YesBtn, YesBtn_c and YesBtn_cl) share the key of their root.</summary>
-	static string Key(string n, List<string> parts) {
+	/// YesBtn, YesBtn, YesBtn_c and YesBtn_cl, or Buy, ColBuy and ClickBuy) share the name of their root.</summary>
+	static string Group(string n, List<string> parts) {
 		if (parts.Any(p => p != n && Stem(p) == n)) return n;
 		string s = Stem(n);
-		if (s != n && (parts.Contains(s) || parts.Any(p => p != n && Stem(p) == s))) return parts.Contains(s) ? Key(s, parts) : s;
+		if (s != n && (parts.Contains(s) || parts.Any(p => p != n && Stem(p) == s))) return parts.Contains(s) ? Group(s, parts) : s;
 		return n;
 	}
 
@@ -182,11 +182,16 @@ public static class Host {
 	/// <summary>What the screen shows: texts, what can be touched now, and the top bar's values.</summary>
 	public static string Look() {
 		List<string> lines = new List<string>();
-		foreach (GameObject g in GameObject.all.Where(g => g.inScene && !g.destroyed)) {
+		List<GameObject> scene = GameObject.all.Where(g => g.inScene && !g.destroyed).ToList();
+		foreach (GameObject g in scene) {
 			TextMesh t = (TextMesh)g.Find(typeof(TextMesh));
 			if (t != null && t.text != string.Empty) lines.Add("text " + g.name + ": " + t.text.Replace("\n", " | "));
 		}
-		lines.Add("touch " + string.Join(", ", GameObject.all.Where(g => g.inScene && !g.destroyed && g.Find(typeof(Collider)) is Collider c && c.enabled).Select(g => g.name)));
+		// Objects that share a name are told apart by N, as tap takes them.
+		lines.Add("touch " + string.Join(", ", scene.Where(g => g.Find(typeof(Collider)) is Collider c && c.enabled).Select(g => {
+			List<GameObject> same = scene.FindAll(x => x.name == g.name);
+			return same.Count > 1 ? g.name + " " + same.IndexOf(g) : g.name;
+		})));
 		Save s = Save.data;
 		lines.Add("top money " + s.money + ", AP " + s.player_ap + "/" + s.player_apmax + ", LV " + s.player_lv + "/" + s.player_lvmax + ", floor " + s.player_f_layer + ", position " + s.player_f_x + "," + s.player_f_y + ", facing " + s.player_f_rot);
 		return string.Join("\n", lines);
