@@ -32,10 +32,11 @@ public class JobTests {
 		Step();
 	}
 
-	static void EnterTower(Scene s) {
+	static void EnterTower(Scene s, int floor = 1) {
 		s.EndEvent();
 		OpenMenu();
 		Row(1);
+		for (int i = 1; i < floor; i++) Host.Tap("Menu.Tower_startbtnR");
 		Host.Tap("Menu.YesBtn");
 	}
 
@@ -480,10 +481,11 @@ public class JobTests {
 	[Fact]
 	public void Job22StartingAgainInTheTowerRestoresTheFloor() {
 		using (Scene s = new Scene()) {
-			EnterTower(s);
+			EnterTower(s, 2);
 			s.EndEvent();
 			Step();
 			Host.Tap("Control.RightBtn");
+			Assert.NotEqual(-1, Save.data.enemy_f_x);
 			object[] before = { Save.data.player_f_layer, Save.data.player_f_x, Save.data.player_f_y, Save.data.player_f_rot, Save.data.enemy_f_x, Save.data.enemy_f_y };
 			System.Collections.ArrayList map = (System.Collections.ArrayList)Save.data.tower_data.Clone(), items = (System.Collections.ArrayList)Save.data.get_data.Clone();
 			s.Restart();
@@ -543,11 +545,17 @@ public class JobTests {
 			Assert.True(bgm.BgmEvent.isPlaying);
 			Assert.False(bgm.BgmTown.isPlaying);
 			s.EndEvent();
-			EnterTower(s);
+			EnterTower(s, 2);
 			s.EndEvent();
 			Host.Frames(40);
 			Assert.True(bgm.BgmDungeon1.isPlaying);
 			Assert.False(bgm.BgmEvent.isPlaying);
+			// The demon close behind switches to its track.
+			Save.data.enemy_f_x = Save.data.enemy_f_to_x = Save.data.player_f_x;
+			Save.data.enemy_f_y = Save.data.enemy_f_to_y = Save.data.player_f_y;
+			Step();
+			Host.Frames(40);
+			Assert.True(bgm.BgmDemon.isPlaying);
 			OpenMenu();
 			Row(5);
 			Host.Tap("Menu.MenuBase");
