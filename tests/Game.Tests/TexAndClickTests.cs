@@ -1,7 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-public class EngineTests {
+/// <summary>Tex.Set's sheet cells and ClickCheck's press and release, through the pointer and its ray.</summary>
+public class TexAndClickTests {
 	static Vector2 Offset(Renderer r) { return r.material.offsets["_MainTex"]; }
 
 	[Fact]
