@@ -5,10 +5,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 public static class Host {
-	static readonly Type[] engineTypes = { typeof(Renderer), typeof(Collider), typeof(TextMesh), typeof(Transform), typeof(AudioSource), typeof(GameObject), typeof(Camera), typeof(ClickCheck), typeof(Shade), typeof(TowerTresure) };
+	/// <summary>Field types that are a part of their owner: one child object a part (or a button).</summary>
+	static readonly Type[] partTypes = { typeof(Renderer), typeof(Collider), typeof(TextMesh), typeof(Transform), typeof(AudioSource), typeof(GameObject), typeof(Camera), typeof(ClickCheck), typeof(Shade), typeof(TowerTresure) };
 	static readonly string[] suffixes = { "_cl", "_c", "_C", "_R", "Btn", "Col", "C", "R" };
 	static readonly string[] prefixes = { "Click", "Col" };
 	static readonly string[] girls = { "UIGirl", "UIGirl2", "EnemyGirl" };
@@ -39,7 +39,7 @@ public static class Host {
 		girlObjects.Clear();
 		GameObject.building = true;
 		new GameObject("UI Camera").AddComponent<Camera>();
-		List<Type> types = typeof(MainSystem).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(MonoBehaviour)) && !engineTypes.Contains(t) && t != typeof(Map) && t != typeof(Girl) && t != typeof(TextLoad)).OrderBy(t => t == typeof(MainSystem)).ToList();
+		List<Type> types = typeof(MainSystem).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(MonoBehaviour)) && !partTypes.Contains(t) && t != typeof(Map) && t != typeof(Girl) && t != typeof(TextLoad)).OrderBy(t => t == typeof(MainSystem)).ToList();
 		foreach (Type t in types) single[t] = new GameObject(t.Name).AddComponent(t);
 		single[typeof(MainSystem)].gameObject.AddComponent<TextLoad>();
 		foreach (string n in girls) girlObjects[n] = new GameObject(n).AddComponent<Girl>();
@@ -62,7 +62,7 @@ public static class Host {
 	/// <summary>Sets every public field the editor would have set on one component.</summary>
 	static void Fill(Component owner) {
 		FieldInfo[] fields = owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
-		List<string> parts = fields.Where(f => engineTypes.Contains(f.FieldType)).Select(f => f.Name).ToList();
+		List<string> parts = fields.Where(f => partTypes.Contains(f.FieldType)).Select(f => f.Name).ToList();
 		Dictionary<string, string> group = parts.ToDictionary(n => n, n => Group(n, parts));
 		// A lone button and a lone collider of one class are one object (the message box's).
 		string[] buttons = Lone(fields, group, typeof(ClickCheck)), colliders = Lone(fields, group, typeof(Collider));
@@ -76,7 +76,7 @@ public static class Host {
 				GameObject p = new GameObject(f.Name);
 				p.inScene = false;
 				value = t == typeof(Map) ? p.AddComponent<Map>() : p;
-			} else if (engineTypes.Contains(t)) {
+			} else if (partTypes.Contains(t)) {
 				string key = group[f.Name];
 				if (!made.TryGetValue(key, out GameObject g)) {
 					// Named after its root field, or after its ClickCheck where that is what a player taps.
@@ -120,8 +120,8 @@ public static class Host {
 
 	/// <summary>One frame: Start for what has not started, then every Update in creation order.</summary>
 	public static void Frame() {
-		foreach (MonoBehaviour m in MonoBehaviour.all.ToArray()) if (m.gameObject.inScene && !m.destroyed && !m.gameObject.destroyed && !m.started) { m.started = true; Run(m, "Start"); }
-		foreach (MonoBehaviour m in MonoBehaviour.all.ToArray()) if (m.gameObject.inScene && !m.gameObject.destroyed && m.started) Run(m, "Update");
+		foreach (MonoBehaviour m in MonoBehaviour.all.ToArray()) if (m != null && m.gameObject.inScene && !m.started) { m.started = true; Run(m, "Start"); }
+		foreach (MonoBehaviour m in MonoBehaviour.all.ToArray()) if (m != null && m.started) Run(m, "Update");
 		Animator.TickAll();
 		Input.down = Input.up = false;
 		if (Application.level != null) { Application.level = null; Build(); }
