@@ -6,8 +6,8 @@ using Xunit;
 public class JobTests {
 	static void Step() { Host.Drag("Control.MainBtn", 0, 0.3f); }
 	static void StepBack() { Host.Drag("Control.MainBtn", 0, -0.3f); }
-	static void Row(int n) { Host.Tap("MenuListPfab(Clone)", n); }
-	static void OpenMenu() { Host.Tap("TopStatus.Menu"); }
+	internal static void Row(int n) { Host.Tap("MenuListPfab(Clone)", n); }
+	internal static void OpenMenu() { Host.Tap("TopStatus.Menu"); }
 
 	static int Wide { get { return Scene.Get<DungeonMake>().GetMapDataWide(); } }
 	static int Here { get { return Save.data.player_f_x * 2 + 1 + (Save.data.player_f_y * 2 + 1) * Wide; } }
@@ -32,7 +32,7 @@ public class JobTests {
 		Step();
 	}
 
-	static void EnterTower(Scene s, int floor = 1) {
+	internal static void EnterTower(Scene s, int floor = 1) {
 		s.EndEvent();
 		OpenMenu();
 		Row(1);

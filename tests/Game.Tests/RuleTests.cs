@@ -81,8 +81,8 @@ public class RuleTests {
 	public void TheStartFloorStepsStopBeforeAClearFloorNotYetTaken() {
 		using (Scene s = new Scene()) {
 			s.EndEvent();
-			Host.Tap("TopStatus.Menu");
-			Host.Tap("MenuListPfab(Clone)", 1);
+			JobTests.OpenMenu();
+			JobTests.Row(1);
 			for (int i = 0; i < 5; i++) Host.Tap("Menu.Tower_startbtnR");
 			Assert.Equal((5, 4), (Save.data.clear_layer, Save.data.jump_floar));
 			Save.data.tresure_data[4 * 10 + Save.data.e_girls_type] = 1;
@@ -124,11 +124,7 @@ public class RuleTests {
 	[Fact]
 	public void TheExperienceBarIsFullAtTheLevelCap() {
 		using (Scene s = new Scene()) {
-			s.Restart();
-			s.EndEvent();
-			Host.Tap("TopStatus.Menu");
-			Host.Tap("MenuListPfab(Clone)", 1);
-			Host.Tap("Menu.YesBtn");
+			JobTests.EnterTower(s);
 			s.EndEvent();
 			Save.data.player_lvmax = Save.data.player_lv + 1;
 			Save.data.player_exp = Cal.data.GetEXP(Save.data.player_lvmax);
