@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine: renderers, colliders, text, camera, audio and animator. There is no
-// display, sound device or animation clip; each keeps the state the game sets and reads back.
+// display, sound device or animation clip; each keeps the state the game sets and reads back, and a
+// sound prints "play <object>" or "stop <object>" as it starts or stops.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -42,8 +44,8 @@ namespace UnityEngine {
 	public class AudioSource : Component {
 		public float volume = 1f;
 		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { isPlaying = true; Console.WriteLine("play " + gameObject.name); }
+		public void Stop() { isPlaying = false; Console.WriteLine("stop " + gameObject.name); }
 	}
 
 	public struct AnimatorStateInfo {
