@@ -559,9 +559,8 @@ public class ItemList : MonoBehaviour {
             do
             {
                 CheckAgain=false;
-                // This covers stone_get_num+stone_over records, so that many records must already
-                // be in NarabikaeData.
-                for (int i2 = 0; i2 < Save.data.stone_get_num+Save.data.stone_over-1; i2++)
+                // This covers stone_get_num records, which already count the stones over the stock.
+                for (int i2 = 0; i2 < Save.data.stone_get_num-1; i2++)
                 {
                     if (narabi_id == 0)
                     {

@@ -288,6 +288,7 @@ public class MainSystem : MonoBehaviour {
 			ItemList.CheckDrag ();
 			ItemList.CheckDrag2 ();
 			if (ItemList.CheckSideBtn ()) {
+				ItemList.MesView (false);
 				ItemList.View (false);
 			} else if (UI.BackBtnCheck ()) {
 				if (ItemList.CheckViewMes ()) {

@@ -820,6 +820,7 @@ public class Save : MonoBehaviour
 	}
 		
 	public void AddAct(int id,int map_id){
+		if(ActDataId==actsave_pack) return;		// full until SaveActData empties it
 		ArrayList current_pack=(ArrayList)act_data_pack[ActDataId];
 		if(current_pack.Count>=(data.act_data_wide*actsave_max)){
 			Debug.Log("_"+current_pack.Count+"/"+data.act_data_wide*actsave_max);

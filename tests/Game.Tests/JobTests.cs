@@ -329,32 +329,39 @@ public class JobTests {
 	public void Job14TheStoneListScrollsShowsSellsSortsAndCloses() {
 		using (Scene s = new Scene()) {
 			s.EndEvent();
-			// Three saved stones, the last two alike but for the second slot's rarity, and room for sixty.
+			// Three saved stones, one over a stock of two, the last two alike but for the second slot's rarity.
 			Save.data.item_data.SetRange(0, new[] { 1, 2, 2, 103, 1, 2, 2, 103, 1, 2, 2, 3 });
-			Save.data.stone_stock = 60;
+			Save.data.stone_stock = 2;
+			Save.data.stone_over = 1;
 			Save.data.ItemDataSave = 1;
 			s.Restart();
 			s.EndEvent();
 			ItemList list = Scene.Get<ItemList>();
-			Host.Tap("TopStatus.Item");
 			Assert.True(list.CheckView());
 			Host.Tap("ItemList.Click");
 			Assert.True(list.CheckViewMes());
 			Assert.Equal("350", list.NumBuy.text);
-			Host.Tap("ItemList.ClickBuy");
-			Host.Tap("ItemList.ClickBuy");
-			Assert.Equal((350, 2), (Save.data.money, Save.data.stone_get_num));
+			Host.Tap("ItemList.Click");
 			Host.Tap("ItemList.ClickNarabi");
 			Host.Tap("ItemList.Click");
-			Assert.Equal(1, list.GetTargetId());
+			Assert.Equal(2, list.GetTargetId());
 			Assert.Equal("200", list.NumBuy.text);
+			Host.Tap("ItemList.ClickBuy");
+			Host.Tap("ItemList.ClickBuy");
+			Assert.Equal((200, 2, 0), (Save.data.money, Save.data.stone_get_num, Save.data.stone_over));
 			Host.Tap("ItemList.Click");
+			Assert.True(list.CheckViewMes());
+			Host.Tap("ItemList.ClickSide");
+			Assert.False(list.CheckView());
+			// The event that waited behind the list, then the list again, its detail box gone.
+			s.EndEvent();
+			Save.data.stone_stock = 60;
+			Host.Tap("TopStatus.Item");
+			Assert.True(list.CheckView());
+			Assert.False(list.CheckViewMes());
 			float top = list.ListBase.localPosition.y;
 			Host.Drag("ItemList.Click", 0, 1.5f, 3);
 			Assert.NotEqual(top, list.ListBase.localPosition.y);
-			Host.Tap("ItemList.ClickSide");
-			Assert.False(list.CheckView());
-			Host.Tap("TopStatus.Item");
 			Host.Key(KeyCode.Escape);
 			Assert.False(list.CheckView());
 			Save.data.stone_over = 1;

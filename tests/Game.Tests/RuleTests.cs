@@ -63,6 +63,22 @@ public class RuleTests {
 	}
 
 	[Fact]
+	public void AFullActLogKeepsNoMoreActsUntilTheLifeDataSaveEmptiesIt() {
+		using (Scene s = new Scene()) {
+			Save.data.ActDataId = 9;
+			ArrayList last = (ArrayList)Save.data.act_data_pack[9];
+			for (int i = 0; i < 20; i++) last.Add(0);
+			// One encounter placing two monsters records two acts in one frame.
+			Cal.data.SaveAct("Enemy", -1, -1, 30, 1);
+			Cal.data.SaveAct("Enemy", -1, -1, 32, 1);
+			Assert.Equal(20, last.Count);
+			Host.Frames(1);
+			Assert.Equal(0, Save.data.ActDataId);
+			Assert.Contains("save act_life", s.Log);
+		}
+	}
+
+	[Fact]
 	public void EventRowsGroupByIdAndTheLastMapEventRowOnTheSpotWins() {
 		using (new Scene()) {
 			TalkEvent events = new GameObject("events").AddComponent<TalkEvent>();
