@@ -24,6 +24,7 @@ public static class Host {
 	/// <summary>Sets the save folder and the seed, then builds the scene and wakes it.</summary>
 	public static void Start(string data, int? seed) {
 		Application.persistentDataPath = data;
+		System.IO.Directory.CreateDirectory(data);
 		Application.quit = false;
 		if (seed.HasValue) UnityEngine.Random.InitState(seed.Value);
 		Build();

@@ -13,7 +13,6 @@ static class Program {
 			if (args[i] == "--data") data = Path.GetFullPath(args[i + 1]).TrimEnd('/');
 			if (args[i] == "--seed") seed = int.Parse(args[i + 1]);
 		}
-		Directory.CreateDirectory(data);
 		Host.Start(data, seed);
 		Host.Frames(Host.Settle);
 		string line;

@@ -11,7 +11,6 @@ public sealed class Scene : IDisposable {
 	readonly StringWriter log = new StringWriter();
 
 	public Scene(int seed = 1, bool run = true) {
-		Directory.CreateDirectory(Data);
 		Console.SetOut(log);
 		Host.Errors.Clear();
 		Host.Start(Data, seed);
