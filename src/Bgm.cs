@@ -121,6 +121,7 @@ public class Bgm : MonoBehaviour {
                 AudioSource b = (AudioSource)BGMData[play_num];
                 b.Stop ();
                 play_num = -1;
+                fade_sound = 0;
             }
         }
     }

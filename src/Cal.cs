@@ -373,10 +373,10 @@ public class Cal : MonoBehaviour {
 			Save.data.stone_get_num=0;
 	}
 
-	public ArrayList GetStoneData(int id,int rare_base){//id=0-11,rare 0-20
- 		// The index is capped at 20, but the table only covers rare_base 0..19. The result is
+	public ArrayList GetStoneData(int id,int rare_base){//id=0-11,rare 0-19
+ 		// The index is capped at 19, the table's last rare_base. The result is
  		// {id*2, rarity1, id*2+1 or -1, rarity2}.
- 		rare_base=rare_base>20 ? 20 : rare_base;
+ 		rare_base=rare_base>19 ? 19 : rare_base;
 		ArrayList st=new ArrayList();
 		st.Add(id*2);
 		st.Add(rare_data[rare_base*2]);

@@ -89,18 +89,18 @@ public class Compass : MonoBehaviour {
 		else {
 			if (id == 0) {
 				off_z = 0f;
-				open_rot = open_rot < 0f ? open_rot + 1f : open_rot;
-				open_rot = open_rot > 0f ? open_rot - 1f : open_rot;
+				open_rot = open_rot < 0f ? Mathf.Min(open_rot + 1f, 0f) : open_rot;
+				open_rot = open_rot > 0f ? Mathf.Max(open_rot - 1f, 0f) : open_rot;
 			}
 			if (id == 1) {
 				off_z = 0f;
-				open_rot = (open_rot > -7f) ? open_rot - 1f : open_rot;
-				open_rot = (open_rot < -7f) ? open_rot + 1f : open_rot;
+				open_rot = (open_rot > -7f) ? Mathf.Max(open_rot - 1f, -7f) : open_rot;
+				open_rot = (open_rot < -7f) ? Mathf.Min(open_rot + 1f, -7f) : open_rot;
 			}
 			if (id == 2) {
 				off_z = 0f;
-				open_rot = (open_rot > -10f) ? open_rot - 1f : open_rot;
-				open_rot = (open_rot < -10f) ? open_rot + 1f : open_rot;
+				open_rot = (open_rot > -10f) ? Mathf.Max(open_rot - 1f, -10f) : open_rot;
+				open_rot = (open_rot < -10f) ? Mathf.Min(open_rot + 1f, -10f) : open_rot;
 			}
 			if (id == 3) {
 				off_z = 0f;

@@ -785,6 +785,7 @@ public class DungeonMake : MonoBehaviour {
 		
 	public void SetEnemyVisualOnLoad(int id){
 		enemy_visual = (int)SetUpData[id*SetUpDataWide+6];
+		enemy_visual = Mathf.FloorToInt(enemy_visual/10) * 10 + (enemy_visual%10+Save.data.p_girls_job)%3;
 	}
 	
 	public void SetUpMap(ArrayList map_data,int id,int wide){

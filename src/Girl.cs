@@ -240,9 +240,9 @@ public class Girl : MonoBehaviour
 		bool renew = force;
 		if(new_body != p_body)
 		{
-			// Without force, each part moves halfway toward the target, rounded up, so growth
+			// Without force, each part moves halfway toward the target, rounded toward it, so growth
 			// spreads over several calls. Example: 100 toward 200 gives 150, then 175, and so on.
-			p_body = Mathf.CeilToInt((p_body + new_body)/2f);
+			p_body = p_body < new_body ? Mathf.CeilToInt((p_body + new_body)/2f) : Mathf.FloorToInt((p_body + new_body)/2f);
 			p_body = force ? new_body : p_body;
 			// renew compares the stored value before this step with the target, so it stays true
 			// on every call until the part has converged.
@@ -251,14 +251,14 @@ public class Girl : MonoBehaviour
 		}
 		if(new_bust != p_bust)
 		{
-			p_bust = Mathf.CeilToInt((p_bust + new_bust)/2f);
+			p_bust = p_bust < new_bust ? Mathf.CeilToInt((p_bust + new_bust)/2f) : Mathf.FloorToInt((p_bust + new_bust)/2f);
 			p_bust = force ? new_bust : p_bust;
 			if(pre_bust != new_bust)renew = true;
 			SetSaveData();
 		}
 		if(new_leg != p_leg)
 		{
-			p_leg = Mathf.CeilToInt((p_leg + new_leg)/2f);
+			p_leg = p_leg < new_leg ? Mathf.CeilToInt((p_leg + new_leg)/2f) : Mathf.FloorToInt((p_leg + new_leg)/2f);
 			p_leg = force ? new_leg : p_leg;
 			if(pre_leg != new_leg)renew = true;
 			SetSaveData();
@@ -403,7 +403,7 @@ public class Girl : MonoBehaviour
 			Head = ((Renderer)HeadSet[i]);
 			if(Head != null)
 			{
-				Head.enabled = (g_face == i && view_now);
+				Head.enabled = (g_hair == i && view_now);
 			}
 		}
 	}

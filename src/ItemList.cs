@@ -188,11 +188,12 @@ public class ItemList : MonoBehaviour {
 
         NarabikaeData = new ArrayList();
 
-        // Allocates three entries per saved item, but every access below uses a stride of five. A
-        // stone index m uses entries up to 5m+4, so the list must already be long enough for every
-        // m the grid reaches.
+        // Allocates five entries per saved item, the stride of every access below: a stone index m
+        // uses entries up to 5m+4.
         for (int i = 0; i < Save.data.item_data_num; i++)
         {
+            NarabikaeData.Add(0);
+            NarabikaeData.Add(0);
             NarabikaeData.Add(0);
             NarabikaeData.Add(0);
             NarabikaeData.Add(0);
@@ -377,7 +378,7 @@ public class ItemList : MonoBehaviour {
             {
                 // Fast flicks slow down gently (4% per frame) and slow ones sharply (10%). Below
                 // 0.1 the list stops, and speed is capped at 13, which is 0.65 units per frame.
-                speed = speed > 5 ? speed * 0.96f : speed * 0.9f;
+                speed = Mathf.Abs(speed) > 5 ? speed * 0.96f : speed * 0.9f;
                 if (Mathf.Abs(speed)<0.1f)
                 {
                     speed = 0f;
@@ -496,8 +497,8 @@ public class ItemList : MonoBehaviour {
 
 
     /// <summary>
-    /// Redraws the visible cells. With narabi_kae, it first rebuilds sort keys for the visible
-    /// stones and reorders the whole table.
+    /// Redraws the visible cells. With narabi_kae, it first rebuilds sort keys for every saved
+    /// item, in view or not, and reorders the whole table.
     /// </summary>
     public void ItemViewSet(bool narabi_kae)
     {
@@ -516,7 +517,7 @@ public class ItemList : MonoBehaviour {
         if (narabi_kae)
         {
 
-            for (int y = 0; y < list_y; y++)
+            for (int y = -list_num; y < Save.data.item_data_num / list_x - list_num; y++)
             {
                 for (int x = 0; x < list_x; x++)
                 {
@@ -756,7 +757,7 @@ public class ItemList : MonoBehaviour {
 
             if (speed2!=0)
             {
-                speed2 = speed2 > 5 ? speed2 * 0.96f : speed2 * 0.9f;
+                speed2 = Mathf.Abs(speed2) > 5 ? speed2 * 0.96f : speed2 * 0.9f;
                 if (Mathf.Abs(speed2) < 0.1f)
                 {
                     speed2 = 0f;

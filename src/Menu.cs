@@ -226,7 +226,7 @@ public class Menu : MonoBehaviour {
 					for(int i = 0; i < TresureData.Count/TresureDataWide-1; i++){
 						if((int)TresureData[i*TresureDataWide] == Save.data.jump_floar){
 							if((int)TresureData[i*TresureDataWide] == Save.data.clear_layer) continue;
-							if((int)Save.data.tresure_data[(1+i) * Save.data.tresure_data_wide+Save.data.e_girls_type] == 1 || (int)TresureData[(1+i) * TresureDataWide] != Save.data.clear_layer){
+							if((int)Save.data.tresure_data[(1+i) * Save.data.tresure_data_wide+Save.data.p_girls_type] == 1 || (int)TresureData[(1+i) * TresureDataWide] != Save.data.clear_layer){
 								if(o){
 									o = false;
 									Save.data.jump_floar = (int)TresureData[(1+i) * TresureDataWide];

@@ -49,9 +49,8 @@ public class MiniMap : MonoBehaviour {
 			newObject.transform.parent = Base.transform;
 			newObject.transform.localScale = new Vector3(1.7f,1.7f,1.0f);
 			newObject.transform.localEulerAngles = new Vector3(0.0f,180.0f,0.0f);
-			// Offsets use y/2 for the column and x/2 for the row, so the grid is centred only when
-			// x equals y.
-			newObject.transform.localPosition = new Vector3((i-Mathf.FloorToInt(y/2)),(Mathf.FloorToInt(x/2)-ii),0.0f);
+			// Offsets use x/2 for the column and y/2 for the row, so the grid is centred.
+			newObject.transform.localPosition = new Vector3((i-Mathf.FloorToInt(x/2)),(Mathf.FloorToInt(y/2)-ii),0.0f);
 			Transform data;
 			data = newObject.transform.FindChild("map");
 			Maps.Add(data.GetComponent<Renderer>());

@@ -809,6 +809,7 @@ public class Save : MonoBehaviour
 		if(ActDataId==actsave_pack){
 			ActDataId=0;
 			ResetActData();
+			FileSave(act_data_0,"ActData0.dat");
 			data.LifeDataSave=1;			//バトルが終わり道具が増えたのでロイフデータも保存
 			Debug.Log("save act_life");
 		}

@@ -51,7 +51,7 @@ public class TextLoad : MonoBehaviour {
 					if(int.TryParse(words[x],out i)){
 						TextData.Add(int.Parse(words[x]));
 					}else{
-						if(words[x].Substring(0,1) != "/"){
+						if(!words[x].StartsWith("/")){
 							TextData.Add(StringSplit(words[x]));
 						}
 					}

@@ -12,13 +12,13 @@ public class Time : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Not a true time count. Each field is multiplied in by a fixed factor (365, 31, 24, 60, 60,
+	/// Not a true time count. Each field is multiplied in by a fixed factor (12, 31, 24, 60, 60,
 	/// 100), so only compare it with values from the same formula.
 	/// </summary>
-	public int DateTime(){
+	public long DateTime(){
 		//日付
-		int ret = System.DateTime.Now.Year;
-		ret = ret*365 + System.DateTime.Now.Month;
+		long ret = System.DateTime.Now.Year;
+		ret = ret*12 + System.DateTime.Now.Month;
 		ret = ret*31 + System.DateTime.Now.Day;
 		//時間
 		ret = ret*24 + System.DateTime.Now.Hour;
@@ -29,12 +29,12 @@ public class Time : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Same packing as DateTime, down to minutes.
+	/// Same packing as DateTime, down to minutes, which stays inside an int up to the year 4007.
 	/// </summary>
 	public int DateTimeMinute(){
 		//日付
 		int ret = System.DateTime.Now.Year;
-		ret = ret*365 + System.DateTime.Now.Month;
+		ret = ret*12 + System.DateTime.Now.Month;
 		ret = ret*31 + System.DateTime.Now.Day;
 		//時間
 		ret = ret*24 + System.DateTime.Now.Hour;
@@ -64,7 +64,7 @@ public class Time : MonoBehaviour {
 	public int DayTime(){
 		//日付
 		int ret = System.DateTime.Now.Year;
-		ret = ret*365 + System.DateTime.Now.Month;
+		ret = ret*12 + System.DateTime.Now.Month;
 		ret = ret*31 + System.DateTime.Now.Day;
 		return ret;
 	}

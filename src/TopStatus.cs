@@ -118,7 +118,7 @@ public class TopStatus : MonoBehaviour {
 		} else if( view_money > Save.data.money && !money_up ) {
 			view_money_add = Mathf.CeilToInt( view_money_add * 1.5f );
 			view_money -= Mathf.CeilToInt( view_money_add / 10 );
-			money_up = false;
+			money_down = true;
 			money_view_time = 100;
 		} else if( money_down || money_up ) {
 			money_fix = true;
@@ -145,7 +145,7 @@ public class TopStatus : MonoBehaviour {
 		} else if( view_ap > Save.data.player_ap && !ap_up ) {
 			view_ap_add++;
 			view_ap -= Mathf.CeilToInt( view_ap_add / 10);
-			ap_up = false;
+			ap_down = true;
 		} else if( ap_down || ap_up) {
 			ap_fix = true;
 			view_ap_add = 1;

@@ -348,11 +348,13 @@ public class World : MonoBehaviour
 			// different grids.
 			int	map_draw_id	=	Save.data.player_f_x + Save.data.player_f_y * MapDataWide;
 			rand	=	0;
-			// pos_x and pos_y are never reset between iterations, so each turn of the loop walks
-			// further from the starting cell. rand becomes nonzero with a 1 in 2 chance after a
-			// successful placement, which stops any further spawns.
+			// Each turn of the loop starts again from the player's cell and tries the wall on one
+			// side. rand becomes nonzero with a 1 in 2 chance after a successful placement, which
+			// stops any further spawns.
 			for( int i = 0 ; i < 4 ; i++ )
 			{
+				pos_x	=	Save.data.player_f_x*2+1;
+				pos_y	=	Save.data.player_f_y*2+1;
 				if( ( Rot + front_check + i * 90 ) % 360 == 0 )
 				{
 					pos_x ++;
@@ -1718,7 +1720,7 @@ public class World : MonoBehaviour
 
 		// Rot is wrapped into 0..359 only once the camera has crossed to the same side, so the
 		// turn animation does not spin the long way round.
-		if( camera_rot > 0 && camera_rot < 180 && Rot >= 360)
+		if( camera_rot >= 0 && camera_rot < 180 && Rot >= 360)
 		{
 			Rot	=	Rot%360;
 			Save.data.player_f_rot	=	Rot;

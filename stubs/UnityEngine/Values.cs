@@ -35,6 +35,8 @@ namespace UnityEngine {
 		public static int FloorToInt(float f) { return (int)System.Math.Floor(f); }
 		public static int CeilToInt(float f) { return (int)System.Math.Ceiling(f); }
 		public static float Abs(float f) { return System.Math.Abs(f); }
+		public static float Min(float a, float b) { return System.Math.Min(a, b); }
+		public static float Max(float a, float b) { return System.Math.Max(a, b); }
 		public static int Abs(int i) { return System.Math.Abs(i); }
 		public static float Sin(float f) { return (float)System.Math.Sin(f); }
 		public static float Cos(float f) { return (float)System.Math.Cos(f); }

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.IO;
 using Xunit;
 
 /// <summary>The nine tables, read by the game's own TextLoad from the built output.</summary>
@@ -23,6 +24,12 @@ public class DataTests {
 			}
 			ArrayList tresure = load.Load("TresureData");
 			for (int i = 0; i < tresure.Count; i += 22) Assert.Equal(i / 22 + 1, (int)tresure[i]);
+			// An empty cell, between commas or at the end, loads as an empty word.
+			string file = Path.Combine(System.AppContext.BaseDirectory, "Resources", "Text", "EmptyCell.txt");
+			File.WriteAllText(file, "1,,2,\n");
+			ArrayList row = load.Load("EmptyCell");
+			File.Delete(file);
+			Assert.Equal(new object[] { 1, string.Empty, 2, string.Empty }, row.ToArray());
 		}
 	}
 

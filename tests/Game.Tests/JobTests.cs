@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -107,6 +108,13 @@ public class JobTests {
 			s.EndEvent();
 			WalkToGirl();
 			Assert.Equal(0, Scene.Get<World>().GetCharaId());
+			// A girl whose hair differs from her face wears the head of her hair.
+			Girl girl = Scene.Get<MainSystem>().UIGirl;
+			Save.data.p_girls_face = 2;
+			Save.data.p_girls_hair = 5;
+			girl.View(true, false);
+			Assert.True(girl.GirlBase.transform.FindChild("head06").GetComponent<Renderer>().enabled);
+			Assert.False(girl.GirlBase.transform.FindChild("head03").GetComponent<Renderer>().enabled);
 			Save.data.money = 400;
 			Host.Tap("TopStatus.Love");
 			Assert.Equal("300 G", Scene.Get<TopStatus>().LovePrice.text);
@@ -212,6 +220,20 @@ public class JobTests {
 			Assert.Equal(3, Save.data.player_lv);
 			Assert.Equal(money + 5, Save.data.money);
 			Assert.Contains("battle_end", s.Log);
+			// Armed encounters place monsters only in the open passages beside the player.
+			World world = Scene.Get<World>();
+			System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+			System.Func<int, int> life = c => world.GetLifeXY(c % Wide, c / Wide);
+			int[] before = new int[Save.data.tower_data.Count];
+			for (int c = 0; c < before.Length; c++) before[c] = life(c);
+			for (int i = 0; i < 8; i++) {
+				typeof(World).GetField("encount_rate", flags).SetValue(world, 0);
+				typeof(World).GetField("encount_on", flags).SetValue(world, true);
+				world.AppearEvent(true);
+			}
+			int[] placed = Enumerable.Range(0, before.Length).Where(c => life(c) != before[c]).ToArray();
+			Assert.NotEmpty(placed);
+			Assert.All(placed, c => Assert.Contains(c - Here, new[] { 1, -1, Wide, -Wide }));
 		}
 	}
 
@@ -367,6 +389,23 @@ public class JobTests {
 			Save.data.stone_over = 1;
 			Host.Frames(2);
 			Assert.True(list.CheckView());
+			// Forty stones, more than the rows in view, the last the first by kind, in a stock of 100.
+			Host.Key(KeyCode.Escape);
+			for (int i = 0; i < 40; i++) Save.data.item_data.SetRange(i * 4, new[] { i == 39 ? 0 : 1, 2, 2, 103 });
+			Save.data.stone_stock = 100;
+			Save.data.stone_over = 0;
+			Save.data.ItemDataSave = 1;
+			s.Restart();
+			s.EndEvent();
+			list = Scene.Get<ItemList>();
+			Host.Tap("TopStatus.Item");
+			Host.Tap("ItemList.ClickNarabi");
+			Host.Tap("ItemList.Click");
+			Assert.Equal(39, list.GetTargetId());
+			// Scrolled to the foot of the stock.
+			Host.Drag("ItemList.Click", 0, 20f, 3);
+			Host.Frames(100);
+			Assert.Equal(12, (int)typeof(ItemList).GetField("list_num", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list));
 		}
 	}
 
@@ -488,8 +527,12 @@ public class JobTests {
 	[Fact]
 	public void Job22StartingAgainInTheTowerRestoresTheFloor() {
 		using (Scene s = new Scene()) {
+			// A girl of job 1, which turns the floor's monster look.
+			s.EndEvent();
+			Save.data.p_girls_job = 1;
 			EnterTower(s, 2);
 			s.EndEvent();
+			int look = Scene.Get<DungeonMake>().GetMonsterVisual();
 			Step();
 			Host.Tap("Control.RightBtn");
 			Assert.NotEqual(-1, Save.data.enemy_f_x);
@@ -500,12 +543,17 @@ public class JobTests {
 			Assert.Equal(before, new object[] { Save.data.player_f_layer, Save.data.player_f_x, Save.data.player_f_y, Save.data.player_f_rot, Save.data.enemy_f_x, Save.data.enemy_f_y });
 			Assert.Equal(map.ToArray(), Save.data.tower_data.ToArray());
 			Assert.Equal(items.ToArray(), Save.data.get_data.ToArray());
+			Assert.Equal(look, Scene.Get<DungeonMake>().GetMonsterVisual());
 		}
 	}
 
 	[Fact]
 	public void Job23TenIdleMinutesPlayTheIdleEventThenTheBonus() {
 		using (Scene s = new Scene()) {
+			// The stamps count minutes of today's date and the finer clock agrees with them.
+			long minute = Time.data.DateTimeMinute();
+			Assert.InRange(minute - Time.data.DayTime() * 1440L, 0, 1439);
+			Assert.InRange(Time.data.DateTime() / 6000 - minute, 0, 1);
 			s.EndEvent();
 			int day = (Time.data.WeekTime() + 6) % 7;
 			Save.data.time_stamp -= 15;

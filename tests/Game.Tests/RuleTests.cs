@@ -30,6 +30,8 @@ public class RuleTests {
 		using (new Scene()) {
 			Assert.Equal(new object[] { 4, 0, -1, -1 }, Cal.data.GetStoneData(2, 0).ToArray());
 			Assert.Equal(new object[] { 4, 1, 5, 2 }, Cal.data.GetStoneData(2, 16).ToArray());
+			// A base past the table's last, 19, takes the last.
+			Assert.Equal(new object[] { 4, 4, 5, 2 }, Cal.data.GetStoneData(2, 20).ToArray());
 			Save.data.item_data[4] = 0;
 			Cal.data.SetStoneItemOne(1, 0, 2, 0, 2, 0, 3, 1, false);
 			Cal.data.SetStoneItemOne(1, 0, 2, 0, 4, 2, -1, -1, true);
@@ -101,7 +103,9 @@ public class RuleTests {
 			JobTests.Row(1);
 			for (int i = 0; i < 5; i++) Host.Tap("Menu.Tower_startbtnR");
 			Assert.Equal((5, 4), (Save.data.clear_layer, Save.data.jump_floar));
-			Save.data.tresure_data[4 * 10 + Save.data.e_girls_type] = 1;
+			// The clear floor's reward counts for the girl whose floors are shown, not the one met last.
+			Save.data.e_girls_type = 9;
+			Save.data.tresure_data[4 * 10 + Save.data.p_girls_type] = 1;
 			Host.Tap("Menu.Tower_startbtnR");
 			Assert.Equal(5, Save.data.jump_floar);
 			for (int i = 0; i < 5; i++) Host.Tap("Menu.Tower_startbtnL");
