@@ -222,13 +222,12 @@ public class JobTests {
 			Assert.Contains("battle_end", s.Log);
 			// Armed encounters place monsters only in the open passages beside the player.
 			World world = Scene.Get<World>();
-			System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
 			System.Func<int, int> life = c => world.GetLifeXY(c % Wide, c / Wide);
 			int[] before = new int[Save.data.tower_data.Count];
 			for (int c = 0; c < before.Length; c++) before[c] = life(c);
 			for (int i = 0; i < 8; i++) {
-				typeof(World).GetField("encount_rate", flags).SetValue(world, 0);
-				typeof(World).GetField("encount_on", flags).SetValue(world, true);
+				Scene.Field<World>("encount_rate").SetValue(world, 0);
+				Scene.Field<World>("encount_on").SetValue(world, true);
 				world.AppearEvent(true);
 			}
 			int[] placed = Enumerable.Range(0, before.Length).Where(c => life(c) != before[c]).ToArray();
@@ -405,7 +404,7 @@ public class JobTests {
 			// Scrolled to the foot of the stock.
 			Host.Drag("ItemList.Click", 0, 20f, 3);
 			Host.Frames(100);
-			Assert.Equal(12, (int)typeof(ItemList).GetField("list_num", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list));
+			Assert.Equal(12, (int)Scene.Field<ItemList>("list_num").GetValue(list));
 		}
 	}
 

@@ -85,7 +85,7 @@ public class RuleTests {
 		using (new Scene()) {
 			TalkEvent events = new GameObject("events").AddComponent<TalkEvent>();
 			events.SetList(new ArrayList { 0, 1, 0, 2, 1, 3, 2, 4, 2, 5 }, 2);
-			ArrayList groups = (ArrayList)typeof(TalkEvent).GetField("EventList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(events);
+			ArrayList groups = (ArrayList)Scene.Field<TalkEvent>("EventList").GetValue(events);
 			Assert.Equal(new[] { "1,2", "3", "4,5" }, groups.ToArray().Select(g => string.Join(",", ((ArrayList)g).ToArray())));
 			Scene.Event.SetMapEvent(new ArrayList { 1, 1, 5, 2, 1, 6, 1, 1, 7 }, 3);
 			Save.data.player_f_x = Save.data.player_f_y = 1;

@@ -26,6 +26,8 @@ public sealed class Scene : IDisposable {
 
 	public static TalkEvent Event { get { return (TalkEvent)Host.Find("TalkEvent").GetComponent(typeof(TalkEvent)); } }
 	public static T Get<T>() where T : Component { return Host.Find(typeof(T).Name).GetComponent<T>(); }
+	/// <summary>A private field of a game class, for state that no control reaches.</summary>
+	public static System.Reflection.FieldInfo Field<T>(string name) { return typeof(T).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance); }
 
 	/// <summary>Stores what Save.data holds now and starts the game afresh from the save folder.</summary>
 	public void Restart() {
