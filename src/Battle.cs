@@ -655,7 +655,7 @@ public class Battle : MonoBehaviour {
                 Save.data.player_exp_view = Save.data.player_exp * 100;
             }
             // The bar fill speed grows by 1.5x every frame, so large gains finish quickly.
-            add_speed = (int)Mathf.CeilToInt (1.5f * add_speed);
+            add_speed = Mathf.CeilToInt (1.5f * add_speed);
         }
 
         // Rewards are only paid once the fight has ended with field_HP at 0 and the UI reports its

@@ -118,7 +118,7 @@ public class ItemList : MonoBehaviour {
         {
             for (int i = 0; i < size_x; i++)
             {
-                Pfab = (GameObject)Instantiate(ItemListPfab);
+                Pfab = Instantiate(ItemListPfab);
                 Pfab.transform.parent = ListBase.transform;
                 Pfab.transform.localScale = new Vector3(13, 13, 1);
                 Pfab.transform.localEulerAngles = new Vector3(0f, 180f, 0f);
@@ -146,7 +146,7 @@ public class ItemList : MonoBehaviour {
         // scrolling. It is laid out right-to-left.
         for (int i = 0; i < size_x + 2; i++)
         {
-            Pfab = (GameObject)Instantiate(ItemListPfab);
+            Pfab = Instantiate(ItemListPfab);
             Pfab.transform.parent = TopBase.transform;
             Pfab.transform.localScale = new Vector3(13, 13, 1);
             Pfab.transform.localEulerAngles = new Vector3(0f, 180f, 0f);

@@ -851,7 +851,7 @@ public class MainSystem : MonoBehaviour {
 			if (wait_demo_end) {
 				// Bonus steps are one per 10 minutes, capped at 10. Example: 47 minutes gives 4
 				// steps, and five hours gives 10.
-				int i = Mathf.FloorToInt ((int)(Time.data.DateTimeMinute () - Save.data.time_stamp) / 10);
+				int i = Mathf.FloorToInt ((Time.data.DateTimeMinute () - Save.data.time_stamp) / 10);
 				int opennum = 0;
 				
 				i = i > 10 ? 10 : i;

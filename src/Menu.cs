@@ -80,7 +80,7 @@ public class Menu : MonoBehaviour {
 	/// </summary>
 	public void Make(int size_y){
 		for(int i = 0; i < size_y; i++){
-			GameObject r = Instantiate(MenuListPfab) as GameObject;
+			GameObject r = Instantiate(MenuListPfab);
 			r.transform.parent = transform;
 			r.transform.localScale = new Vector3(15f, 15f, 1f);
 			r.transform.localEulerAngles = new Vector3(0f, 180f, 0f);
@@ -91,7 +91,7 @@ public class Menu : MonoBehaviour {
 			MenuList.Add(r.GetComponent(typeof (Collider)) as Collider);
 			MenuList.Add(r.GetComponent(typeof (ClickCheck)) as ClickCheck);
 			
-			GameObject m = Instantiate(MenuTextPfab) as GameObject;
+			GameObject m = Instantiate(MenuTextPfab);
 			m.transform.parent = r.transform;
 			m.transform.localScale = text_scale/1.8f;
 			m.transform.localEulerAngles = new Vector3(0f, 180f, 0f);

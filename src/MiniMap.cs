@@ -45,7 +45,7 @@ public class MiniMap : MonoBehaviour {
 		size_y = y;
 		for(int ii=0;ii<size_y;ii++){
 		  for(int i=0;i<size_x;i++){
-			GameObject newObject = Instantiate(MapPfab) as GameObject;
+			GameObject newObject = Instantiate(MapPfab);
 			newObject.transform.parent = Base.transform;
 			newObject.transform.localScale = new Vector3(1.7f,1.7f,1.0f);
 			newObject.transform.localEulerAngles = new Vector3(0.0f,180.0f,0.0f);

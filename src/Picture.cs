@@ -26,7 +26,7 @@ public class Picture : MonoBehaviour {
 		PicTextDataWide = Wide;
 		for(int ii=0;ii<size_y;ii++){
 		  for(int i=0;i<size_x;i++){
-			GameObject newObject = Instantiate(PicPfab) as GameObject;
+			GameObject newObject = Instantiate(PicPfab);
 			newObject.transform.parent = this.transform;
 			newObject.transform.localScale = new Vector3(10.0f,10.0f,1.0f);
 			newObject.transform.localEulerAngles = new Vector3(0.0f,180.0f,0.0f);

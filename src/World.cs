@@ -176,8 +176,8 @@ public class World : MonoBehaviour
 				if( wall > 0 )
 				{
 					map_lv	=	map_lv_set[wall];
-					MapDataLife.Add((int)Cal.data.GetHP(map_lv));
-					MapDataLife.Add((int)Cal.data.GetHP(map_lv));
+					MapDataLife.Add(Cal.data.GetHP(map_lv));
+					MapDataLife.Add(Cal.data.GetHP(map_lv));
 					MapDataLife.Add(0);
 					MapDataLife.Add(-1);
 					MapDataLife.Add(enemy_visual);
@@ -1170,8 +1170,8 @@ public class World : MonoBehaviour
 	{
 		int	map_lv	=	GetEnemyLV_id(map_id) + add_lv;
 		SetEnemyLV_id(map_id , map_lv);
-		MapDataLife[map_id * MapDataLifeWide]	=	(int)Cal.data.GetHP(map_lv);
-		MapDataLife[map_id * MapDataLifeWide + 1]	=	(int)Cal.data.GetHP(map_lv);
+		MapDataLife[map_id * MapDataLifeWide]	=	Cal.data.GetHP(map_lv);
+		MapDataLife[map_id * MapDataLifeWide + 1]	=	Cal.data.GetHP(map_lv);
 	}
 
 	public void SetLifeEnemy(int map_id , int data)
