@@ -828,7 +828,7 @@ public class ItemList : MonoBehaviour {
 
             if (i + list_num2 < ListSideData.Count / ListSideDataWide && i + list_num2 >= 0)
             {
-                id = (int)ListSideData[(i + list_num2) * 2];
+                id = (int)ListSideData[(i + list_num2) * ListSideDataWide];
 
                 Tex.Set(rend_item, id, true, 64f, 64f, 8);
 

@@ -2277,11 +2277,11 @@ public class World : MonoBehaviour
 		// match, the last one found wins.
 		for(int i = 0 ; i < CheckPos.Count/CharaPosNum ; i ++)
 		{
-			if( town_mode && Save.data.e_girls_type == (int)CharaPos[i*4+1])
+			if( town_mode && Save.data.e_girls_type == (int)CharaPos[i*CharaPosNum+1])
 				{
 					ret_id	=	i;
 				}
-			else if(Save.data.p_girls_type == (int)CharaPos[i*4+1])
+			else if(Save.data.p_girls_type == (int)CharaPos[i*CharaPosNum+1])
 			{
 				ret_id	=	i;
 			}
@@ -2296,7 +2296,7 @@ public class World : MonoBehaviour
 		{
 
 		}
-		return	(int)CharaPos[num*4+1];
+		return	(int)CharaPos[num*CharaPosNum+1];
 	}
 
 	public void SetTownChara()
