@@ -146,31 +146,31 @@ public class Control : MonoBehaviour {
 	//メインボタンのテクスチャを変更
 	public void SetActionBtn(string action) {
 		// Unlisted actions fall back to texture 0.
-		int num = 0;
+		int tex_id = 0;
 		if (action == "battle") {
-			num = 3;
+			tex_id = 3;
 		}
 		else if (action == "return_world") {
-			num = 4;
+			tex_id = 4;
 		}
 		else if (action == "gate_down") {
-			num = 4;
+			tex_id = 4;
 		}
 		else if (action == "gate_up") {
-			num = 4;
+			tex_id = 4;
 		}
 		else if (action == "wall") {
-			num = 4;
+			tex_id = 4;
 		}
 		else if (action == "girls_talk") {
-			num = 5;
+			tex_id = 5;
 		}
 		else if (action == "search") {
-			num = 5;
+			tex_id = 5;
 		}
 		else if (action == "end_wall") {
-			num = 4;
+			tex_id = 4;
 		}
-		Tex.Set(MainBtnR, num, true, 240f, 80f, 2);
+		Tex.Set(MainBtnR, tex_id, true, 240f, 80f, 2);
 	}
 }

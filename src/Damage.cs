@@ -8,17 +8,17 @@ public class Damage : MonoBehaviour {
 	public TextMesh Num3;
 	public TextMesh Num4;
 
-	private int num = 0;
+	private int damage = 0;
 	private int anime = 0;
 
 	//ダメージ表示・クリティカル表示を表示を開始して、ダメージ確認を終了
 	public void ViewOn(int num_data) {
 		// Starts a ten-frame animation; ViewAnime must be called every frame to count it down.
-		num = num_data;
+		damage = num_data;
 		anime = 10;
 	}
 	public void ViewOff() {
-		num = 0;
+		damage = 0;
 		anime = 0;
 	}
 	//ダメージ表示アニメーションの判定
@@ -42,11 +42,11 @@ public class Damage : MonoBehaviour {
 		}
 		else {
 			anime--;
-			Num.text = num.ToString();
-			Num1.text = num.ToString();
-			Num2.text = num.ToString();
-			Num3.text = num.ToString();
-			Num4.text = num.ToString();
+			Num.text = damage.ToString();
+			Num1.text = damage.ToString();
+			Num2.text = damage.ToString();
+			Num3.text = damage.ToString();
+			Num4.text = damage.ToString();
 			// The number starts larger and higher and shrinks and sinks as anime falls; a critical
 			// hit lifts it by 0.5 and adds 0.5 to the scale, e.g. frame 10 normal gives scale 0.8
 			// + 0.33.

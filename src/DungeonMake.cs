@@ -973,7 +973,7 @@ public class DungeonMake : MonoBehaviour {
 		bool remove;
 		float dist_pos = 0;
 		for(int i=0;i<map_area_num;i++){
-			bool flag = false;
+			bool placed = false;
 			
 			for(int j=0;j<end_spot.Count/2;j++){
 				tmp_x = (int)end_spot[j*2];
@@ -1002,7 +1002,7 @@ public class DungeonMake : MonoBehaviour {
 				}
 
 				
-				if(!flag && remove && (int)MapData[tmp_x*2+1+(tmp_y*2+1)*MapDataWide] == 0){
+				if(!placed && remove && (int)MapData[tmp_x*2+1+(tmp_y*2+1)*MapDataWide] == 0){
 					//マップデータ書き換え
 					MapData[tmp_x*2+1+(tmp_y*2+1)*MapDataWide] = item_id;	
 					checkArea.Add((int)Area[tmp_x+tmp_y*map_size_x]);
@@ -1010,7 +1010,7 @@ public class DungeonMake : MonoBehaviour {
 					res.Add(tmp_x);
 					res.Add(tmp_y);
 	
-					flag = true;
+					placed = true;
 				}
 			}
 		}
@@ -1029,23 +1029,23 @@ public class DungeonMake : MonoBehaviour {
 		
 		int tmp_x;
 		int tmp_y;
-		bool flag;
+		bool placed;
 		for(int i=0;i<item_num;i++){
-			flag = false;
+			placed = false;
 			
 			for(int j=0;j<end_spot.Count/2;j++){
 				tmp_x = (int)end_spot[j*2];
 				tmp_y = (int)end_spot[j*2+1];
 												
 				//MapDataを確認
-				if(!flag && (int)MapData[tmp_x*2+1+(tmp_y*2+1)*MapDataWide] == 0){
+				if(!placed && (int)MapData[tmp_x*2+1+(tmp_y*2+1)*MapDataWide] == 0){
 					//マップデータ書き換え
 					MapData[tmp_x*2+1+(tmp_y*2+1)*MapDataWide] = item_id;
 					
 					res.Add(tmp_x);
 					res.Add(tmp_y);
 
-					flag = true;
+					placed = true;
 				}
 			}
 		}
@@ -1063,7 +1063,7 @@ public class DungeonMake : MonoBehaviour {
 		int rouArea = 0;
 		int tmp_x;
 		int tmp_y;
-		bool flag = false;
+		bool found = false;
 		
 		int cheHP = 0;
 		int tmp_id = 0;
@@ -1073,7 +1073,7 @@ public class DungeonMake : MonoBehaviour {
 		// The outer loop only repeats the same scan. The result is the last open spot with the
 		// highest route value outside the start's area.
 		for(int j=0;j<end_spot.Count;j++){
-			flag = false;
+			found = false;
 			for(int k=0;k<end_spot.Count/2;k++){
 				tmp_x = (int)end_spot[k*2];
 				tmp_y = (int)end_spot[k*2+1];
@@ -1085,14 +1085,14 @@ public class DungeonMake : MonoBehaviour {
 						res[0] = tmp_x;
 						res[1] = tmp_y;
 						rouArea = (int)RouteEnemyLV[tmp_id];		
-						flag = true;
+						found = true;
 					}
 				}
 			}
 		}
 		
 		//移動先を入力する
-		if(flag){
+		if(found){
 			MapData[(int)res[0]*2+1+((int)res[1]*2+1)*MapDataWide] = item_id;
 		}
 		return res;

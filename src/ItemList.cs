@@ -938,7 +938,7 @@ public class ItemList : MonoBehaviour {
     /// </summary>
     public bool CheckBuyBtn()
     {
-        bool temp = buy_check;
+        bool armed = buy_check;
 
         ClickBuy.BtnOn(0);
         if (ClickBuy.OnCheck())
@@ -946,7 +946,7 @@ public class ItemList : MonoBehaviour {
             Tex.Set(Buy, 1, true, 96f, 72f, 2);
             buy_check = true;
         }
-        return ClickBuy.OnCheck() && temp;
+        return ClickBuy.OnCheck() && armed;
 
 
     }

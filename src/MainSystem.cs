@@ -386,8 +386,8 @@ public class MainSystem : MonoBehaviour {
 			// resumes only after that.
 			if (town_layer) {
 				town_layer = false;
-				int ioc = 0;
-				int eievnetid = -1;
+				int clear_girl = 0;
+				int clear_event_id = -1;
 				int c_floar = 0;
 				bool repare = false;
 				bool last_repare = false;
@@ -396,23 +396,23 @@ public class MainSystem : MonoBehaviour {
 				// clear-event flag. Any mismatch counts as a repair.
 				for (int k = 0; k < 10; k++) {
 
-					ioc = DungeonMake.GetClearGirlChara(k);
-					eievnetid = DungeonMake.GetClearEventChara(k);
+					clear_girl = DungeonMake.GetClearGirlChara(k);
+					clear_event_id = DungeonMake.GetClearEventChara(k);
 					
 					c_floar = DungeonMake.GetClearFloar(k);
 				
 					if (((int)Save.data.tresure_data[c_floar * Save.data.tresure_data_wide + k]) == 0) {
-						if (!Cal.data.CheckNewGirl(ioc)) {
+						if (!Cal.data.CheckNewGirl(clear_girl)) {
 							repare = true;
 						}
-						if (Event.GetEventFrag(eievnetid) == 1) {
+						if (Event.GetEventFrag(clear_event_id) == 1) {
 							repare = true;
 						}
 					} else {
-						if (Cal.data.CheckNewGirl(ioc)) {
+						if (Cal.data.CheckNewGirl(clear_girl)) {
 							repare = true;
 						}
-						if (Event.GetEventFrag(eievnetid) == 0) {
+						if (Event.GetEventFrag(clear_event_id) == 0) {
 							repare = true;
 						}
 					}
@@ -429,7 +429,7 @@ public class MainSystem : MonoBehaviour {
 					// stone. Floors already marked are never paid twice.
 					if (repare) {
 						repare = false;
-						UnityEngine.Debug.Log ("repare" + k + "," + c_floar + "," + ioc);
+						UnityEngine.Debug.Log ("repare" + k + "," + c_floar + "," + clear_girl);
 						for (int i = 0; i < c_floar; i++) {
 							if (((int)Save.data.tresure_data [i * Save.data.tresure_data_wide + k]) == 0) {
 								Save.data.stone_stock++;
@@ -441,16 +441,15 @@ public class MainSystem : MonoBehaviour {
 						Save.data.tresure_data [c_floar * Save.data.tresure_data_wide + k] = 1;
 						Save.data.TresureDataSave = 1;
 						
-						Cal.data.SetGirlAdd (ioc);
+						Cal.data.SetGirlAdd (clear_girl);
 						// The clear event is replayed only if it has never been seen. last_repare
 						// then stops the normal arrival event from replacing it.
-						if (Event.GetEventFrag (eievnetid) == 0) {
+						if (Event.GetEventFrag (clear_event_id) == 0) {
 							last_repare = true;
 							Event.ModeReset ();
-							int laststartevent = eievnetid;
-							Event.ResetEventFrag (laststartevent);
+							Event.ResetEventFrag (clear_event_id);
 					
-							Event.SetStart (laststartevent);
+							Event.SetStart (clear_event_id);
 						}
 					}
 
@@ -464,7 +463,7 @@ public class MainSystem : MonoBehaviour {
 						// clear character is still new, or the run had no clear character (-1) and
 						// the event is unseen. Otherwise event 136 plays once, and after that the
 						// character's base event at offset 1 of its 13-id block plays.
-						if (Cal.data.CheckNewGirl (Save.data.clear_chara_add) || (Save.data.clear_chara_add == -1 && Event.GetEventFrag (eievnetid) == 0)) {
+						if (Cal.data.CheckNewGirl (Save.data.clear_chara_add) || (Save.data.clear_chara_add == -1 && Event.GetEventFrag (clear_event_id) == 0)) {
 							World.SetFieldModePre ("Clear");
 							Event.ModeReset ();
 							int clearevent = Save.data.clear_event;
@@ -847,7 +846,7 @@ public class MainSystem : MonoBehaviour {
 	/// </summary>
 	void WaitSystem () {
 		if (Save.data.time_stamp + 10 <= Time.data.DateTimeMinute ()) {
-			int num = 0;
+			int event_id = 0;
 			if (wait_demo_end) {
 				// Bonus steps are one per 10 minutes, capped at 10. Example: 47 minutes gives 4
 				// steps, and five hours gives 10.
@@ -884,12 +883,12 @@ public class MainSystem : MonoBehaviour {
 					// Wait events come in pairs from 151: the even id plays in town and the next
 					// id plays in the dungeon. Example: type 2 uses 155 in town and 156 in the
 					// dungeon.
-					num = Save.data.p_girls_type * 2 + 151;
+					event_id = Save.data.p_girls_type * 2 + 151;
 				} else {
-					num = Save.data.p_girls_type * 2 + 1 + 151;
+					event_id = Save.data.p_girls_type * 2 + 1 + 151;
 				}
-				Event.ResetEventFrag (num);
-				Event.SetStart (num);
+				Event.ResetEventFrag (event_id);
+				Event.SetStart (event_id);
 			}
 		} else {
 			Cal.data.SaveTime (2);
