@@ -109,8 +109,7 @@ public class Cal : MonoBehaviour {
 
 	public int GetNewAreaExp(){//探索経験値
 		// Floor 3 with 12 areas opened gives 10+ceil(48/6)=18.
-		int rt=(Save.data.player_f_layer-1)*5+Mathf.CeilToInt((Save.data.player_f_layer+1)*Save.data.player_open_num/6f);
-		return rt;
+		return (Save.data.player_f_layer-1)*5+Mathf.CeilToInt((Save.data.player_f_layer+1)*Save.data.player_open_num/6f);
 	}
 
 	//受けた被害＝HP 減り方
@@ -530,8 +529,7 @@ public class Cal : MonoBehaviour {
 		return Mathf.FloorToInt(((int)Save.data.item_data[id*Save.data.item_data_wide+2+slot]/100));
 	}
 	public int GetStonePram(int id,int slot){
-		int rt=Mathf.FloorToInt(para_up[GetStoneId(id,slot)*5+GetStoneRare(id,slot)]/10);
-		return rt;
+		return Mathf.FloorToInt(para_up[GetStoneId(id,slot)*5+GetStoneRare(id,slot)]/10);
 	}
 
 	//LOG

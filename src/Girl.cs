@@ -362,8 +362,7 @@ public class Girl : MonoBehaviour
 		// next row. Example: row0=100, row1=200, lv=13 gives 100 + floor(100*12/25) = 148. The
 		// band from 50 uses div 50, so lv=100 reaches row 3 exactly, and row 3 must exist or this
 		// index fails.
-		int num = (int)Data[data_number * GirlsDataWide + add] + Mathf.FloorToInt(((int)Data[(data_number+1) * GirlsDataWide + add] - (int)Data[data_number * GirlsDataWide + add])* 1f * (lv - add_lv) / div);
-		return num;
+		return (int)Data[data_number * GirlsDataWide + add] + Mathf.FloorToInt(((int)Data[(data_number+1) * GirlsDataWide + add] - (int)Data[data_number * GirlsDataWide + add])* 1f * (lv - add_lv) / div);
 	}
 	
 	//表示非表示

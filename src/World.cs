@@ -482,8 +482,7 @@ public class World : MonoBehaviour
 
 	public int GetEnemyDataXY(int x,int z)
 	{
-		int rt_data	=	GetEnemyData(x + z * MapDataWide);
-		return	rt_data ;
+		return	GetEnemyData(x + z * MapDataWide);
 	}
 
 	public bool CheckTresure()
@@ -776,7 +775,7 @@ public class World : MonoBehaviour
 		}
 	}
 
-	public Color SetColor(int num)
+	public Color GetColor(int num)
 	{
 		ArrayList ret_data = new ArrayList();
 		if( GetFieldMode("Town") )
@@ -1029,10 +1028,8 @@ public class World : MonoBehaviour
 
 	private int CheckAttack(bool attack,bool critical)
 	{
-		int rt_anime	=	0;
 		// Gives 0, 4, or 8, where 8 is a critical attack.
-		rt_anime		=	( attack ? 4 : 0 ) + ( critical && attack ? 4 : 0 );
-		return	rt_anime;
+		return	( attack ? 4 : 0 ) + ( critical && attack ? 4 : 0 );
 	}
 
 	private void SetMapColor(ArrayList data,int id ,int x , int addx , int z , int addz , int color1 , int color2 , int color3 ,int monster)
@@ -1282,8 +1279,7 @@ public class World : MonoBehaviour
 	public int GetLifeXY(int x , int z)
 	{
 		int map_id	=	x + z * MapDataWide;
-		int data	=	(int)MapDataLife[map_id * MapDataLifeWide ];
-		return	data;
+		return	(int)MapDataLife[map_id * MapDataLifeWide ];
 	}
 
 	public int GetLifeMax()
@@ -1307,8 +1303,7 @@ public class World : MonoBehaviour
 			z	--;
 		}
 		int map_id	=	x + z * MapDataWide;
-		int data	=	(int)MapDataLife[map_id * MapDataLifeWide +1];
-		return	data;
+		return	(int)MapDataLife[map_id * MapDataLifeWide +1];
 	}
 
 	public int GetJobType()
@@ -1332,8 +1327,7 @@ public class World : MonoBehaviour
 			z	--;
 		}
 		int map_id	=	x + z * MapDataWide;
-		int data	=	GetMapWallType(map_id);
-		return	data;
+		return	GetMapWallType(map_id);
 	}
 
 	public void SetEnemyVisual(int x , int z , int data)
@@ -1434,7 +1428,7 @@ public class World : MonoBehaviour
 	{
 		// -1 selects the neutral slot. Unexplored cells use -3, the first color; otherwise three
 		// colors per kind.
-		return SetColor(num == -1 ? ( mask == 1 ? 0 : -3 ) : ( mask == 1 ? color_id*3 : -3 ) + num);
+		return GetColor(num == -1 ? ( mask == 1 ? 0 : -3 ) : ( mask == 1 ? color_id*3 : -3 ) + num);
 	}
 
 	private int GetMonsterView(int map_id)
@@ -1685,21 +1679,18 @@ public class World : MonoBehaviour
 
 	public Vector3 GetPlayerPos()
 	{
-		Vector3 vec		=	FieldMap.localPosition;
-		return vec;
+		return FieldMap.localPosition;
 	}
 
 	public float GetPlayerRot()
 	{
-		float ret_rot		=	CameraRoot.localEulerAngles.y;
-		return ret_rot;
+		return CameraRoot.localEulerAngles.y;
 	}
 
 	public int GetPlayerRot2()
 	{
 		// Maps the yaw to 0..3 in steps of 90 degrees. Adding 4 keeps the value non-negative.
-		int ret_rot		=	Mathf.FloorToInt(CameraRoot.localEulerAngles.y/90 + 4) % 4;
-		return ret_rot;
+		return Mathf.FloorToInt(CameraRoot.localEulerAngles.y/90 + 4) % 4;
 	}
 
 	public float GetEnemyGirlRot(Girl EGirl)
