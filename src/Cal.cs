@@ -579,8 +579,8 @@ public class Cal : MonoBehaviour {
 				}
 				if((int)act_data[i*Save.data.act_data_wide]==2){//transtone
 					int map_id=Mathf.FloorToInt((int)act_data[i*Save.data.act_data_wide+1]/100);
-					int go=(int)act_data[i*Save.data.act_data_wide+1]%100;
-					World.SetEnemyDataBase(map_id,go);
+					int enemy_data=(int)act_data[i*Save.data.act_data_wide+1]%100;
+					World.SetEnemyDataBase(map_id,enemy_data);
 				}
 			}
 		}

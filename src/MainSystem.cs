@@ -492,9 +492,9 @@ public class MainSystem : MonoBehaviour {
 					
 						} else {
 							Event.ModeReset ();
-							int wdata = Save.data.p_girls_type * 13 + 1;
-							Event.ResetEventFrag (wdata);
-							Event.SetStart (wdata);
+							int event_id = Save.data.p_girls_type * 13 + 1;
+							Event.ResetEventFrag (event_id);
+							Event.SetStart (event_id);
 					
 					
 						}
@@ -605,9 +605,9 @@ public class MainSystem : MonoBehaviour {
 			if (next_layer) {
 				next_layer = false;
 				Event.ModeReset ();
-				int wdata = Save.data.p_girls_type * 13;
-				Event.ResetEventFrag (wdata);
-				Event.SetStart (wdata);
+				int event_id = Save.data.p_girls_type * 13;
+				Event.ResetEventFrag (event_id);
+				Event.SetStart (event_id);
 			} else {
 				WaitSystem ();
 			}

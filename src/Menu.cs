@@ -219,16 +219,16 @@ public class Menu : MonoBehaviour {
 					}
 				}
 				if(Tower_startbtnR_cl.OnCheck()){
-					bool o = true;
+					bool first = true;
 					// Right start button: only the first match moves jump_floar forward, guarded
-					// by o. It stops at clear_layer, and moving onto the clear_layer floor needs
+					// by first. It stops at clear_layer, and moving onto the clear_layer floor needs
 					// that row's reward already taken for the current girl type.
 					for(int i = 0; i < TresureData.Count/TresureDataWide-1; i++){
 						if((int)TresureData[i*TresureDataWide] == Save.data.jump_floar){
 							if((int)TresureData[i*TresureDataWide] == Save.data.clear_layer) continue;
 							if((int)Save.data.tresure_data[(1+i) * Save.data.tresure_data_wide+Save.data.p_girls_type] == 1 || (int)TresureData[(1+i) * TresureDataWide] != Save.data.clear_layer){
-								if(o){
-									o = false;
+								if(first){
+									first = false;
 									Save.data.jump_floar = (int)TresureData[(1+i) * TresureDataWide];
 								}
 							}
